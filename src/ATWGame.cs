@@ -10,9 +10,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using System.Threading;
-using Talrorel.Supernova;
-using Talrorel.Supernova.Menus;
-using AroundTheWorld.Menus;
 
 #endregion
 
@@ -147,8 +144,8 @@ namespace AroundTheWorld
         public static Texture2D[] wpThumb = new Texture2D[65];
 
         // Settings
-        public static float VolumeSound { get { if(PlayerSaveGame != null) return PlayerSaveGame.OptionsSoundVolume; else return 1f; } }
-        public static float VolumeMusic { get { if(PlayerSaveGame != null) return PlayerSaveGame.OptionsMusicVolume; else return .8f; } }
+        public static float VolumeSound { get { if(PlayerSaveGame != null) return (float)PlayerSaveGame.OptionsSoundVolume; else return 1f; } }
+        public static float VolumeMusic { get { if(PlayerSaveGame != null) return (float)PlayerSaveGame.OptionsMusicVolume; else return .8f; } }
 
         // Shaders
         public static Effect fxOcean;

@@ -7,6 +7,7 @@ namespace AroundTheWorld
     public enum GameState
     {
         Setup,
+        Loading,
         MainMenu,
         InGame,
         InGamePaused,
