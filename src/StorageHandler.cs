@@ -201,12 +201,12 @@ namespace AroundTheWorld
             // clears saveInProcess.
             if (!saveInProcess)
             {
+                // The flag is set before queuing: a save that finished first would otherwise
+                // leave it set for good, and no save would run again.
+                saveInProcess = true;
                 // The save runs on a thread-pool thread, so it touches the shared static fields
                 // concurrently with the game loop.
                 ThreadPool.QueueUserWorkItem(SaveGame, null);
-                // The flag is set after queuing, so two calls made close together can both pass
-                // the check before it is set.
-                saveInProcess = true;
             }
         }
 
