@@ -29,14 +29,12 @@ namespace Microsoft.Xna.Framework
         public TimeSpan ElapsedGameTime { get; private set; }
     }
 
+    /// <summary>The game registers no services; the content manager needs none.</summary>
     public class GameServiceContainer : IServiceProvider
     {
-        readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
-
         public object GetService(Type serviceType)
         {
-            object service;
-            return services.TryGetValue(serviceType, out service) ? service : null;
+            return null;
         }
     }
 
