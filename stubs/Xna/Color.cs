@@ -33,6 +33,11 @@ namespace Microsoft.Xna.Framework.Graphics
             return new Vector4(R / 255f, G / 255f, B / 255f, A / 255f);
         }
 
+        internal System.Drawing.Color ToDrawing()
+        {
+            return System.Drawing.Color.FromArgb(A, R, G, B);
+        }
+
         public static Color White { get { return new Color(255, 255, 255, 255); } }
         public static Color Black { get { return new Color(0, 0, 0, 255); } }
         public static Color Orange { get { return new Color(255, 165, 0, 255); } }

@@ -126,7 +126,7 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             lock (Sync)
                 using (DrawingGraphics g = DrawingGraphics.FromImage(target))
-                    g.Clear(System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B));
+                    g.Clear(color.ToDrawing());
         }
 
         /// <summary>Draws on the render target's image from now on (it starts empty), or on the back buffer for null.</summary>
@@ -279,6 +279,9 @@ namespace Microsoft.Xna.Framework.Graphics
 
         internal static readonly StringFormat Format = MakeFormat();
 
+        /// <summary>One surface for all measuring, used under GraphicsDevice.Sync.</summary>
+        static readonly DrawingGraphics Measurer = DrawingGraphics.FromImage(new Bitmap(1, 1));
+
         static StringFormat MakeFormat()
         {
             StringFormat format = (StringFormat)StringFormat.GenericTypographic.Clone();
@@ -290,13 +293,11 @@ namespace Microsoft.Xna.Framework.Graphics
         public Vector2 MeasureString(string text)
         {
             lock (GraphicsDevice.Sync)
-                using (Bitmap b = new Bitmap(1, 1))
-                using (DrawingGraphics g = DrawingGraphics.FromImage(b))
-                {
-                    SizeF size = g.MeasureString(text, font, PointF.Empty, Format);
-                    int lines = text.Split('\n').Length;
-                    return new Vector2(size.Width, Math.Max(size.Height, lines * font.GetHeight(g)));
-                }
+            {
+                SizeF size = Measurer.MeasureString(text, font, PointF.Empty, Format);
+                int lines = text.Split('\n').Length;
+                return new Vector2(size.Width, Math.Max(size.Height, lines * font.GetHeight(Measurer)));
+            }
         }
     }
 
@@ -381,7 +382,7 @@ namespace Microsoft.Xna.Framework.Graphics
             {
                 GraphicsState state = g.Save();
                 Transform(position, rotation, scale);
-                using (SolidBrush brush = new SolidBrush(System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B)))
+                using (SolidBrush brush = new SolidBrush(color.ToDrawing()))
                     g.DrawString(text, font.font, brush, -origin.X, -origin.Y, SpriteFont.Format);
                 g.Restore(state);
             }
@@ -424,21 +425,24 @@ namespace Microsoft.Xna.Framework.Graphics
         }
     }
 
-    public class EffectParameterCollection
+    /// <summary>Items by name, each made on first use: the placeholder effect has every name asked.</summary>
+    public class NamedCollection<T> where T : new()
     {
-        readonly Dictionary<string, EffectParameter> parameters = new Dictionary<string, EffectParameter>();
+        readonly Dictionary<string, T> items = new Dictionary<string, T>();
 
-        public EffectParameter this[string name]
+        public T this[string name]
         {
             get
             {
-                EffectParameter p;
-                if (!parameters.TryGetValue(name, out p))
-                    parameters[name] = p = new EffectParameter();
-                return p;
+                T item;
+                if (!items.TryGetValue(name, out item))
+                    items[name] = item = new T();
+                return item;
             }
         }
     }
+
+    public class EffectParameterCollection : NamedCollection<EffectParameter> { }
 
     public class EffectPass
     {
@@ -453,21 +457,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public IList<EffectPass> Passes { get { return passes; } }
     }
 
-    public class EffectTechniqueCollection
-    {
-        readonly Dictionary<string, EffectTechnique> techniques = new Dictionary<string, EffectTechnique>();
-
-        public EffectTechnique this[string name]
-        {
-            get
-            {
-                EffectTechnique t;
-                if (!techniques.TryGetValue(name, out t))
-                    techniques[name] = t = new EffectTechnique();
-                return t;
-            }
-        }
-    }
+    public class EffectTechniqueCollection : NamedCollection<EffectTechnique> { }
 
     public class Effect
     {
