@@ -1,7 +1,8 @@
 // Stand-in for the XNA Framework 3.1 game loop: Game, components, services and the window.
-// Run opens a Windows Forms window sized to the back buffer and steps the game at a fixed 60 Hz.
+// Run opens a Windows Forms window sized to the back buffer and steps the game in fixed 16 ms updates that keep up with the clock.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -131,9 +132,20 @@ namespace Microsoft.Xna.Framework
                     GraphicsDevice.PresentationParameters.BackBufferHeight);
                 window.Paint += (s, e) => GraphicsDevice.Present(e.Graphics);
                 timer.Interval = 16;
+                Stopwatch clock = Stopwatch.StartNew();
+                TimeSpan behind = TimeSpan.Zero;
                 timer.Tick += (s, e) =>
                 {
-                    Update(step);
+                    // Catch up with the clock as XNA's fixed step does; a stall of more than five steps is dropped.
+                    behind += clock.Elapsed;
+                    clock.Restart();
+                    for (int i = 0; i < 5 && behind >= step.ElapsedGameTime && !exitRequested; i++)
+                    {
+                        Update(step);
+                        behind -= step.ElapsedGameTime;
+                    }
+                    if (behind >= step.ElapsedGameTime)
+                        behind = TimeSpan.Zero;
                     if (exitRequested)
                     {
                         timer.Stop();
