@@ -186,7 +186,7 @@ namespace AroundTheWorld
             // text. BoundaryNW/SE are passed so the shader can use the credits box.
             ATWGame.fxCredits.Parameters["InnerPass"].SetValue(false);
 
-            ATWGame.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            ATWGame.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
             ATWGame.fxCredits.CurrentTechnique = ATWGame.fxCredits.Techniques["Credits"];
             ATWGame.fxCredits.Begin();
             ATWGame.fxCredits.CurrentTechnique.Passes[0].Begin();
@@ -211,7 +211,7 @@ namespace AroundTheWorld
             ATWGame.fxCredits.Parameters["BoundaryNW"].SetValue(BoundaryNW);
             ATWGame.fxCredits.Parameters["BoundarySE"].SetValue(BoundarySE);
             ATWGame.fxCredits.Parameters["InnerPass"].SetValue(true);
-            ATWGame.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            ATWGame.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
             ATWGame.fxCredits.CurrentTechnique = ATWGame.fxCredits.Techniques["Credits"];
             ATWGame.fxCredits.Begin();
             ATWGame.fxCredits.CurrentTechnique.Passes[0].Begin();

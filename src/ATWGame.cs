@@ -868,13 +868,14 @@ namespace AroundTheWorld
             bool lastState = IsWideScreen;
             if (PlayerSaveGame.OptionsForceWidescreen)
             {
-                // && means the mode is re-applied only when both the width and the height differ
-                // from 720p. This branch never changes IsWideScreen.
-                if (ATWGame.SCREENWIDTH != 1280 && ATWGame.SCREENHEIGHT != 720)
+                // The mode is re-applied when the width or the height differs from 720p, which
+                // is a widescreen mode.
+                if (ATWGame.SCREENWIDTH != 1280 || ATWGame.SCREENHEIGHT != 720)
                 {
                     graphics.PreferredBackBufferWidth = 1280;   // So other graphics adapter will enable the game to run at 720p
                     graphics.PreferredBackBufferHeight = 720;
                     graphics.ApplyChanges();
+                    IsWideScreen = true;
                 }
             }
             else
@@ -906,6 +907,7 @@ namespace AroundTheWorld
                     graphics.PreferredBackBufferHeight = 720;
                     IsWideScreen = true;
                 }
+                graphics.ApplyChanges();
             }
             // Wallpapers are reloaded only when the widescreen flag flips, since that selects the
             // "_ws" or "_sd" pictures.

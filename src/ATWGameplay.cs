@@ -888,7 +888,7 @@ namespace AroundTheWorld
             // Two passes of the same effect: Timer=false draws the green score dial, and
             // Timer=true draws the red timer dial. The static frame goes over both with normal
             // blending.
-            ATWGame.spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+            ATWGame.spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
 
             ATWGame.fxScore.CurrentTechnique = ATWGame.fxScore.Techniques["Score"];
 
@@ -903,7 +903,7 @@ namespace AroundTheWorld
             ATWGame.fxScore.End();
 
             ATWGame.fxScore.Parameters["Timer"].SetValue(true);
-            ATWGame.spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+            ATWGame.spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
 
             ATWGame.fxScore.CurrentTechnique = ATWGame.fxScore.Techniques["Score"];
 
@@ -1247,7 +1247,7 @@ namespace AroundTheWorld
             ATWGame.fxBlur.Parameters["BoundarySE"].SetValue(ReturnProjection(MapSE, ProjectionMain, ViewMain, Matrix.Identity));
             
 
-            ATWGame.spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+            ATWGame.spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
 
             ATWGame.fxBlur.CurrentTechnique = ATWGame.fxBlur.Techniques["Blur"];
 
@@ -1457,7 +1457,8 @@ namespace AroundTheWorld
                     }
 
             }
-
+            // Closing the reader also closes the file stream it was made from.
+            dataReader.Close();
 
 
         }

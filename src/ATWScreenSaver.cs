@@ -421,11 +421,11 @@ namespace AroundTheWorld
                 ATWMainMenu.oldPadState = padState;
             }
 
-            if (keyState.IsKeyDown(Keys.Down) && !oldKeyState.IsKeyDown(Keys.Down))
+            if (keyState.IsKeyDown(Keys.Down) && !oldKeyState.IsKeyDown(Keys.Down) && !ScreenSaverActive)
             {
                 menuSystem.MoveDown();
             }
-            if (keyState.IsKeyDown(Keys.Up) && !oldKeyState.IsKeyDown(Keys.Up))
+            if (keyState.IsKeyDown(Keys.Up) && !oldKeyState.IsKeyDown(Keys.Up) && !ScreenSaverActive)
             {
                 menuSystem.MoveUp();
             }

@@ -58,8 +58,8 @@ namespace AroundTheWorld
                     else
                     {
                         RandomizePlaylist();
-                        Reinitialize = false;
                     }
+                    Reinitialize = false;
                 }
                 
                 // Each track plays once, so the next one only starts through another NextTrack
@@ -106,6 +106,7 @@ namespace AroundTheWorld
             PlayList.Clear();
             Queue = 0;
             List<Song> SongQueue = new List<Song>();
+            System.Random f = new System.Random();
 
             SongQueue.Add(ATWGame.Track1);
             SongQueue.Add(ATWGame.Track2);
@@ -114,7 +115,6 @@ namespace AroundTheWorld
 
             do
             {
-                System.Random f = new System.Random();
                 int PlaylistInt = f.Next(0, SongQueue.Count<Song>());
                 PlayList.Add(SongQueue[PlaylistInt]);
                 SongQueue.RemoveAt(PlaylistInt);

@@ -23,8 +23,8 @@ namespace AroundTheWorld
         public static List<LocationObject> LocIntermediateContainer;
         public static List<LocationObject> LocHardContainer;
         /// <summary>
-        /// LocCrazyContainer is never created by Initialize. Crazy places are routed into
-        /// LocHardContainer instead.
+        /// Crazy places are routed into LocHardContainer, so Initialize makes LocCrazyContainer
+        /// the same list.
         /// </summary>
         public static List<LocationObject> LocCrazyContainer;
 
@@ -55,6 +55,7 @@ namespace AroundTheWorld
             LocEasyContainer = new List<LocationObject>();
             LocIntermediateContainer = new List<LocationObject>();
             LocHardContainer = new List<LocationObject>();
+            LocCrazyContainer = LocHardContainer;
 
             for (int i = 0; i < LocationList.Count(); i++)
             {
@@ -117,8 +118,8 @@ namespace AroundTheWorld
 
         /// <summary>
         /// Rebuilds a single pool in shuffled order. Only places whose Difficulty string matches
-        /// the requested level are kept; for Crazy only the "Crazy" strings match, and those go
-        /// into the Hard pool.
+        /// the requested level are kept; Hard also keeps the "Crazy" strings, and for Crazy only
+        /// the "Crazy" strings match. Both go into the Hard pool.
         /// </summary>
         public static void RefillContainer(Difficulty difficulty)
         {
@@ -162,8 +163,8 @@ namespace AroundTheWorld
             Boolean TempEmpty = false;
 
             // This restarts the scan after every removal so that indices never shift under the
-            // loop. It ends only when the last element matches, so it never ends if no place has
-            // the wanted difficulty.
+            // loop. It ends when the last element matches, or when no place is left because none
+            // has the wanted difficulty; then the pool stays empty.
             do
             {
                 // Recheck whole list!
@@ -171,7 +172,8 @@ namespace AroundTheWorld
                 {
                     // The list is rescanned from the start each time, so the filter costs
                     // quadratic time. For example, 300 places means up to 300 passes.
-                    if (LocTempContainer[i].Difficulty != diffString)
+                    // Crazy places belong to the Hard pool, so a Hard refill keeps them too.
+                    if (LocTempContainer[i].Difficulty != diffString && !(diffString == "Hard" && LocTempContainer[i].Difficulty == "Crazy"))
                     {
                         LocTempContainer.RemoveAt(i);
                         break;
@@ -182,7 +184,12 @@ namespace AroundTheWorld
                     }
                 }
             }
-            while (!TempEmpty);
+            while (!TempEmpty && LocTempContainer.Count() > 0);
+
+            if (LocTempContainer.Count() == 0)
+            {
+                return;
+            }
 
             // This deals the filtered places in random order, using the same draw-and-remove loop
             // as FillContainers.
@@ -239,8 +246,7 @@ namespace AroundTheWorld
                     LocHardContainer.RemoveAt(0);
                     break;
                 case Difficulty.Crazy:
-                    // LocCrazyContainer is never assigned here, so Crazy requests reach a null
-                    // list.
+                    // LocCrazyContainer is the Hard pool, where Crazy places are dealt.
                     loc = LocCrazyContainer[0];
                     LocCrazyContainer.RemoveAt(0);
                     break;

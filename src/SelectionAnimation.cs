@@ -160,9 +160,9 @@ namespace AroundTheWorld
                     AnimPhase = AnimPhase.Seven;
 
                 // Slides left at 3.6 pixels per ms until the label is fully off screen, judged
-                // from twice its origin X.
+                // from its origin X plus its width.
                 locHandler.LocPosition.X -= 12 * gameTime.ElapsedGameTime.Milliseconds * 0.3f;
-                if (locHandler.LocPosition.X < -(locHandler.LocStringOrigin.X*2))
+                if (locHandler.LocPosition.X < -(locHandler.LocStringOrigin.X + ATWGame.spriteFontSmall.MeasureString(locHandler.LocString).X))
                     AnimPhase = AnimPhase.Seven;                
             }
 

@@ -144,13 +144,17 @@ namespace AroundTheWorld
 
             //Open the file
             FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read);
-            // The finally block runs even when deserialization throws, so the file and container
-            // are always closed; in that case tempSG is still the fresh default object.
+            // A save that cannot be read is reported and replaced by the fresh default object; the
+            // finally block closes the file and container either way.
             try
             {
                 //Read the data from the file
                 XmlSerializer serializer = new XmlSerializer(typeof(SaveGame));
                 tempSG = (SaveGame)serializer.Deserialize(stream);
+            }
+            catch (InvalidOperationException)
+            {
+                IngameMenu.SendMessage("The save game could not be read. A new one is used.");
             }
             finally
             {
@@ -284,6 +288,10 @@ namespace AroundTheWorld
             try
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(SaveGame));
+                // Unlock notifications are treated as acknowledged by this save, even if it
+                // throws. They are cleared before writing, so an unlock granted meanwhile stays
+                // pending for the next save.
+                NewUnlocks = false;
                 // XmlSerializer writes every public field of SaveGame, so renaming or removing one
                 // changes what older saves load into.
                 serializer.Serialize(stream, tempSG);
@@ -309,10 +317,7 @@ namespace AroundTheWorld
                     ATWGame.currentPlayer.Presence.PresenceMode = GamerPresenceMode.AttractMode;
                     ATWGame.currentPlayer.Presence.PresenceValue = ATWGame.PlayerSaveGame.HighScore;
                 }
-                
-                // Unlock notifications are treated as acknowledged once a save finishes, even if
-                // serialization threw.
-                NewUnlocks = false;
+
                 isSaving = false;
                 saveInProcess = false;
             }
@@ -428,7 +433,7 @@ namespace AroundTheWorld
                     NewUnlocks = true;
                 }
             }
-            else
+            else if (!midgame)
             {
                 // Round checks use equality, so the unlock fires only if this method is called
                 // while RoundNumber is exactly 2, 5 or 9.

@@ -20,7 +20,7 @@ namespace Microsoft.Xna.Framework.Graphics
     public enum QueryUsages { None }
     public enum ResourceType { RenderTarget }
     public enum SpriteBlendMode { None, AlphaBlend }
-    public enum SpriteSortMode { Deferred }
+    public enum SpriteSortMode { Deferred, Immediate }
     public enum SaveStateMode { None, SaveState }
     public enum SpriteEffects { None }
     public enum SetDataOptions { None }

@@ -4,6 +4,7 @@ using System.Linq;
 using AroundTheWorld;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Xunit;
@@ -272,6 +273,20 @@ namespace AroundTheWorld.Tests
             Assert.EndsWith("Your current High Score is: 12,345", ATWMainMenu.WelcomeMsg);
             ATWGame.PlayerSaveGame.OptionsNightlight = false;
             ATWGame.PlayerSaveGame.OptionsMusicVolume = 0.8m;
+
+            // A save that cannot be read is reported, and a new one is used.
+            SaveGame kept = ATWGame.PlayerSaveGame;
+            File.WriteAllText(Path.Combine(TestGame.SaveFolder, "savegame.sav"), "<SaveGame><HighScore>12");
+            StorageHandler.IsLoading = true;
+            StorageHandler.LoadGame();
+            Assert.False(StorageHandler.IsLoading);
+            Assert.True(StorageHandler.StorageAcquired);
+            Assert.Equal(0, ATWGame.PlayerSaveGame.HighScore);
+            Assert.Equal("The save game could not be read. A new one is used.", TestGame.Notice);
+            ATWGame.PlayerSaveGame = kept;
+            RoundManager.PlayerHighScore = 12345;
+            StorageHandler.ScheduleSave();
+            game.WaitForSave();
         }
 
         [Fact]
@@ -335,6 +350,26 @@ namespace AroundTheWorld.Tests
             save.OptionsMusicVolume = 0.8m;
             save.OptionsRandomPlaylist = false;
             save.OptionsNightlight = false;
+
+            // On a 4:3 display the game runs at 1280x960; forced widescreen switches it to 720p.
+            DisplayMode mode = ATWGame.graphics.GraphicsDevice.DisplayMode;
+            int[] kept = { mode.Width, mode.Height, ATWGame.SCREENHEIGHT };
+            typeof(DisplayMode).GetProperty("Width").SetValue(mode, 1024);
+            typeof(DisplayMode).GetProperty("Height").SetValue(mode, 768);
+            ATWGame.ForceScreenSize();
+            Assert.Equal(960, ATWGame.graphics.GraphicsDevice.Viewport.Height);
+            Assert.False(ATWGame.IsWideScreen);
+            ATWGame.SCREENHEIGHT = 960;      // as the game reads it when it starts on this display
+            save.OptionsForceWidescreen = true;
+            ATWGame.ForceScreenSize();
+            Assert.Equal(720, ATWGame.graphics.GraphicsDevice.Viewport.Height);
+            Assert.True(ATWGame.IsWideScreen);
+
+            save.OptionsForceWidescreen = false;
+            typeof(DisplayMode).GetProperty("Width").SetValue(mode, kept[0]);
+            typeof(DisplayMode).GetProperty("Height").SetValue(mode, kept[1]);
+            ATWGame.SCREENHEIGHT = kept[2];
+            ATWGame.ForceScreenSize();
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using AroundTheWorld;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -128,6 +129,34 @@ namespace AroundTheWorld.Tests
             Assert.Equal(count, dealt.Count);
             Assert.Equal(count, QuestionManager.LocEasyContainer.Count);
             Assert.Empty(QuestionManager.LocTempContainer);
+
+            // A Crazy place goes to the Hard pool, a Crazy request draws from it, and a refill of
+            // the Hard pool deals it again.
+            LocationObject crazy = QuestionManager.LocationList[0];
+            crazy.City = "Crazy place";
+            crazy.Difficulty = "Crazy";
+            QuestionManager.LocationList.Add(crazy);
+            QuestionManager.Initialize();
+            var drawn = new List<LocationObject>();
+            for (int i = QuestionManager.LocHardContainer.Count; i > 0; i--)
+                drawn.Add(QuestionManager.ReturnLocation(Difficulty.Crazy));
+            Assert.Contains(drawn, l => l.City == "Crazy place");
+            Assert.All(drawn, l => Assert.Contains(l.Difficulty, new[] { "Hard", "Crazy" }));
+            Assert.Contains(QuestionManager.LocHardContainer, l => l.City == "Crazy place");
+
+            // A level with no places leaves its pool empty instead of hanging the refill.
+            QuestionManager.LocationList.RemoveAll(l => l.Difficulty == "Intermediate");
+            QuestionManager.Initialize();
+            LocationObject easy = new LocationObject();
+            Thread deal = new Thread(() => easy = QuestionManager.ReturnLocation(Difficulty.Easy)) { IsBackground = true };
+            deal.Start();
+            Assert.True(deal.Join(5000), "the refill of an empty level never ends");
+            Assert.Equal("Easy", easy.Difficulty);
+            Assert.Empty(QuestionManager.LocIntermediateContainer);
+
+            QuestionManager.LocationList = new List<LocationObject>();
+            ATWGame.atwGameplay.LoadData();
+            QuestionManager.Initialize();
         }
 
         [Fact]
