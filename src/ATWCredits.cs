@@ -36,11 +36,11 @@ namespace AroundTheWorld
         private static Vector2 CreditDimensions;
 
         /// <summary>
-        /// Draw position for texTalrorel. posAWoffset keeps it fixed relative to the text, so the
-        /// image scrolls with the credits.
+        /// Draw position for texTalrorel. posTalrorelOffset keeps it fixed relative to the text, so
+        /// the image scrolls with the credits.
         /// </summary>
         private static Vector2 posTalrorel;
-        private static Vector2 posAWoffset;
+        private static Vector2 posTalrorelOffset;
 
         Vector2 posButtonB;
         Vector2 posButtonBMsg;
@@ -87,7 +87,7 @@ namespace AroundTheWorld
             posTalrorel = new Vector2(ATWGame.TITLESAFEAREA.Center.X - 208, posCredits.Y + 24);
             // Stored as an offset so the image stays 24 pixels below the top of the text and is
             // not pinned to the screen.
-            posAWoffset = posTalrorel - posCredits;
+            posTalrorelOffset = posTalrorel - posCredits;
         }
 
         public override void Initialize()
@@ -203,7 +203,7 @@ namespace AroundTheWorld
             ATWGame.spriteBatch.Begin();
             ATWGame.spriteBatch.DrawString(ATWGame.spriteFontSmall, Credits, posCredits + vecOffset2, ATWGame.ColorBlack);
             ATWGame.spriteBatch.DrawString(ATWGame.spriteFontSmall, Credits, posCredits, ATWGame.ColorDim);
-            ATWGame.spriteBatch.Draw(ATWGame.texTalrorel, posCredits + posAWoffset, null, Color.White, 0.0f, vecOffset0, 0.65f, SpriteEffects.None, 1.0f);
+            ATWGame.spriteBatch.Draw(ATWGame.texTalrorel, posCredits + posTalrorelOffset, null, Color.White, 0.0f, vecOffset0, 0.65f, SpriteEffects.None, 1.0f);
             ATWGame.spriteBatch.End();
 
             // Second pass (InnerPass true) draws the background again over the text with the same

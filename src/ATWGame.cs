@@ -73,7 +73,7 @@ namespace AroundTheWorld
         public static Vector2 loadIconPos = Vector2.Zero;
         public static Vector2 loadIconOrigin = new Vector2(32, 32);
         public static Vector2 loadSaveMsgPos = Vector2.Zero;
-        public static float f;
+        public static float AspectRatio;
         public static bool ReadyToStart = false;
         public static bool BackgroundsLoaded = false;
         public static bool BackgroundLoading = false;
@@ -209,21 +209,21 @@ namespace AroundTheWorld
             // The aspect ratio decides the back buffer height, and the width is always 1280. For
             // example, 1920x1080 gives about 1.78, which selects 720 and widescreen, and 1024x768
             // gives about 1.33, which selects 960 and 4:3.
-            f = (float)mode.Width / (float)graphics.GraphicsDevice.DisplayMode.Height;
+            AspectRatio = (float)mode.Width / (float)graphics.GraphicsDevice.DisplayMode.Height;
 
-            if (f > 1.7f && f < 1.8f)
+            if (AspectRatio > 1.7f && AspectRatio < 1.8f)
             {
                 graphics.PreferredBackBufferWidth = 1280;   // Attempt to set the display to 1280x720. Types of 720p
                 graphics.PreferredBackBufferHeight = 720;
                 IsWideScreen = true;
             }
-            else if (f == 1.6f)
+            else if (AspectRatio == 1.6f)
             {
                 graphics.PreferredBackBufferWidth = 1280;   // Attempt to set the display to 1280x800, 16:10
                 graphics.PreferredBackBufferHeight = 800;
                 IsWideScreen = true;
             }
-            else if (f > 1.3f && f < 1.34f)
+            else if (AspectRatio > 1.3f && AspectRatio < 1.34f)
             {
                 graphics.PreferredBackBufferWidth = 1280;   // Attempt to set the display to 1280x960, 4:3
                 graphics.PreferredBackBufferHeight = 960;
@@ -881,21 +881,21 @@ namespace AroundTheWorld
             else
             {
                 DisplayMode mode = graphics.GraphicsDevice.DisplayMode;
-                f = (float)mode.Width / (float)graphics.GraphicsDevice.DisplayMode.Height;
+                AspectRatio = (float)mode.Width / (float)graphics.GraphicsDevice.DisplayMode.Height;
 
-                if (f > 1.7f && f < 1.8f)
+                if (AspectRatio > 1.7f && AspectRatio < 1.8f)
                 {
                     graphics.PreferredBackBufferWidth = 1280;   // Attempt to set the display to 1280x720. Types of 720p
                     graphics.PreferredBackBufferHeight = 720;
                     IsWideScreen = true;
                 }
-                else if (f == 1.6f)
+                else if (AspectRatio == 1.6f)
                 {
                     graphics.PreferredBackBufferWidth = 1280;   // Attempt to set the display to 1280x800, 16:10
                     graphics.PreferredBackBufferHeight = 800;
                     IsWideScreen = true;
                 }
-                else if (f > 1.3f && f < 1.34f)
+                else if (AspectRatio > 1.3f && AspectRatio < 1.34f)
                 {
                     graphics.PreferredBackBufferWidth = 1280;   // Attempt to set the display to 1280x960, 4:3
                     graphics.PreferredBackBufferHeight = 960;

@@ -1104,7 +1104,7 @@ namespace AroundTheWorld
         }
 
         //general renderer for the model that is actually being animated
-        public void DrawSelectionAnimation(int temp)
+        public void DrawSelectionAnimation(int index)
         {
 
             //Draw "main" Model
@@ -1112,13 +1112,13 @@ namespace AroundTheWorld
             {
                 foreach (ModelMeshPart part in mesh.MeshParts)
                 {
-                    Cylinder.WorldMatrix = Matrix.CreateScale(0.75f) * Matrix.CreateRotationY(MathHelper.ToRadians(180)) * Matrix.CreateTranslation(ATWGameplay.selectionAnimation[temp].Position);
+                    Cylinder.WorldMatrix = Matrix.CreateScale(0.75f) * Matrix.CreateRotationY(MathHelper.ToRadians(180)) * Matrix.CreateTranslation(ATWGameplay.selectionAnimation[index].Position);
 
                     Cylinder.Effect.Parameters["WorldViewProjection"].SetValue(Cylinder.WorldMatrix * ViewMain * ProjectionMain);
                     Cylinder.Effect.Parameters["World"].SetValue(Cylinder.WorldMatrix);
-                    Cylinder.Effect.Parameters["Origin"].SetValue(ATWGameplay.selectionAnimation[temp].Position);
-                    Cylinder.Effect.Parameters["Size"].SetValue(ATWGameplay.selectionAnimation[temp].Size);
-                    Cylinder.Effect.Parameters["InnerSize"].SetValue(ATWGameplay.selectionAnimation[temp].InnerSize);
+                    Cylinder.Effect.Parameters["Origin"].SetValue(ATWGameplay.selectionAnimation[index].Position);
+                    Cylinder.Effect.Parameters["Size"].SetValue(ATWGameplay.selectionAnimation[index].Size);
+                    Cylinder.Effect.Parameters["InnerSize"].SetValue(ATWGameplay.selectionAnimation[index].InnerSize);
 
                 }
                 mesh.Draw();
@@ -1126,7 +1126,7 @@ namespace AroundTheWorld
 
             // Near either map edge (|X| > 13), the cylinder is drawn again 32 units across, so an
             // animation crossing the wrap shows on both sides.
-            if (ATWGameplay.selectionAnimation[temp].Position.X < -13)
+            if (ATWGameplay.selectionAnimation[index].Position.X < -13)
             {
                 foreach (ModelMesh mesh in Cylinder.Model.Meshes)
                 {
@@ -1136,15 +1136,15 @@ namespace AroundTheWorld
                         // while WorldMatrix already holds the animation position.
                         Cylinder.Effect.Parameters["WorldViewProjection"].SetValue(Cylinder.WorldMatrix * Matrix.CreateTranslation(new Vector3(Cylinder.Position.X + 32, Cylinder.Position.Y, Cylinder.Position.Z)) * ViewMain * ProjectionMain);
                         Cylinder.Effect.Parameters["World"].SetValue(Cylinder.WorldMatrix);
-                        Cylinder.Effect.Parameters["Origin"].SetValue(ATWGameplay.selectionAnimation[temp].Position);
-                        Cylinder.Effect.Parameters["Size"].SetValue(ATWGameplay.selectionAnimation[temp].Size);
-                        Cylinder.Effect.Parameters["InnerSize"].SetValue(ATWGameplay.selectionAnimation[temp].InnerSize);
+                        Cylinder.Effect.Parameters["Origin"].SetValue(ATWGameplay.selectionAnimation[index].Position);
+                        Cylinder.Effect.Parameters["Size"].SetValue(ATWGameplay.selectionAnimation[index].Size);
+                        Cylinder.Effect.Parameters["InnerSize"].SetValue(ATWGameplay.selectionAnimation[index].InnerSize);
                     }
                     mesh.Draw();
                 }
 
             }
-            if (ATWGameplay.selectionAnimation[temp].Position.X > 13)
+            if (ATWGameplay.selectionAnimation[index].Position.X > 13)
             {
                 foreach (ModelMesh mesh in Cylinder.Model.Meshes)
                 {
@@ -1152,9 +1152,9 @@ namespace AroundTheWorld
                     {
                         Cylinder.Effect.Parameters["WorldViewProjection"].SetValue(Cylinder.WorldMatrix * Matrix.CreateTranslation(new Vector3(Cylinder.Position.X - 32, Cylinder.Position.Y, Cylinder.Position.Z)) * ViewMain * ProjectionMain);
                         Cylinder.Effect.Parameters["World"].SetValue(Cylinder.WorldMatrix);
-                        Cylinder.Effect.Parameters["Origin"].SetValue(ATWGameplay.selectionAnimation[temp].Position);
-                        Cylinder.Effect.Parameters["Size"].SetValue(ATWGameplay.selectionAnimation[temp].Size);
-                        Cylinder.Effect.Parameters["InnerSize"].SetValue(ATWGameplay.selectionAnimation[temp].InnerSize);
+                        Cylinder.Effect.Parameters["Origin"].SetValue(ATWGameplay.selectionAnimation[index].Position);
+                        Cylinder.Effect.Parameters["Size"].SetValue(ATWGameplay.selectionAnimation[index].Size);
+                        Cylinder.Effect.Parameters["InnerSize"].SetValue(ATWGameplay.selectionAnimation[index].InnerSize);
                     }
                     mesh.Draw();
                 }
@@ -1163,7 +1163,7 @@ namespace AroundTheWorld
 
 
         }
-        public void DrawSelectionPointer(int temp)
+        public void DrawSelectionPointer(int index)
         {
             ATWGame.spriteBatch.Begin();
             // Pointer sprites form a 2x2 atlas of 128 px cells on texPointers. The bottom-centre
@@ -1171,7 +1171,7 @@ namespace AroundTheWorld
             PointerOrigin.X = 64;
             PointerOrigin.Y = 128;
 
-            switch (temp)
+            switch (index)
             {
                 case 0: rectPointer.X = 128; rectPointer.Y = 128; break;
                 case 1: rectPointer.X = 128; rectPointer.Y = 0; break;
@@ -1181,7 +1181,7 @@ namespace AroundTheWorld
             }
 
 
-            ATWGame.spriteBatch.Draw(ATWGame.texPointers, ReturnProjection(ATWGameplay.selectionAnimation[temp].PointerPosition3D, ProjectionMain, ViewMain, Matrix.Identity), rectPointer, Color.White, 0, PointerOrigin, .50f, SpriteEffects.None, 1.0f);
+            ATWGame.spriteBatch.Draw(ATWGame.texPointers, ReturnProjection(ATWGameplay.selectionAnimation[index].PointerPosition3D, ProjectionMain, ViewMain, Matrix.Identity), rectPointer, Color.White, 0, PointerOrigin, .50f, SpriteEffects.None, 1.0f);
             ATWGame.spriteBatch.End();
         }
 
@@ -1357,7 +1357,7 @@ namespace AroundTheWorld
 
         public void LoadData()
         {
-            int tempInt = -1;
+            int recordIndex = -1;
             LocationObject tempLO = new LocationObject();
 
             // The path is relative to the working directory. A missing file throws here, from the
@@ -1373,11 +1373,11 @@ namespace AroundTheWorld
                 if (dataReader.NodeType == XmlNodeType.Element)
                     if (dataReader.Name == "LocObject")
                     {
-                        // Each <LocObject> element appends a blank entry and advances tempInt. The
-                        // field elements that follow fill that entry, so fields appearing before
-                        // the first LocObject index -1 and throw.
+                        // Each <LocObject> element appends a blank entry and advances
+                        // recordIndex. The field elements that follow fill that entry, so fields
+                        // appearing before the first LocObject index -1 and throw.
                         QuestionManager.LocationList.Add(new LocationObject());
-                        tempInt++;
+                        recordIndex++;
                     }
 
                 if (dataReader.NodeType == XmlNodeType.Element)
@@ -1389,7 +1389,7 @@ namespace AroundTheWorld
                         // tempLO is fetched only at locCity. Country, region, difficulty and the
                         // rest write to whatever tempLO was last fetched, so each record must
                         // start with locCity.
-                        tempLO = QuestionManager.LocationList[tempInt];
+                        tempLO = QuestionManager.LocationList[recordIndex];
                         tempLO.City = dataString;
                     }
 
@@ -1453,7 +1453,7 @@ namespace AroundTheWorld
                         // before Zcoord.
                         tempLO.Position = ConvertGPStoVector2(tempLO.GPScoord);
                         tempLO.Position3D = ConvertGPStoVector3(tempLO.GPScoord);
-                        QuestionManager.LocationList[tempInt] = tempLO;
+                        QuestionManager.LocationList[recordIndex] = tempLO;
                     }
 
             }
@@ -1468,7 +1468,7 @@ namespace AroundTheWorld
         {
             string tempString = "";
 
-            bool tempBool = false;
+            bool readingLongitude = false;
             float latD = 0, latM = 0, latS = 0, longD = 0, longM = 0, longS = 0;
             int latMod = 1, longMod = 1;
             for (int i = 0; i < gps.Length; i++)
@@ -1477,59 +1477,59 @@ namespace AroundTheWorld
                 // d/m/s close latitude fields; after it they close longitude fields. Any other
                 // character is buffered, so a missing hemisphere letter puts every field into
                 // latitude.
-                if (gps[i].ToString() == "d" && tempBool == false)
+                if (gps[i].ToString() == "d" && readingLongitude == false)
                 {
                     // float.Parse throws on an empty or non-numeric buffer, for example when two
                     // unit letters appear back to back.
                     latD = float.Parse(tempString, System.Globalization.CultureInfo.InvariantCulture);
                     tempString = "";
                 }
-                else if (gps[i].ToString() == "m" && tempBool == false)
+                else if (gps[i].ToString() == "m" && readingLongitude == false)
                 {
                     latM = float.Parse(tempString, System.Globalization.CultureInfo.InvariantCulture);
                     tempString = "";
                 }
-                else if (gps[i].ToString() == "s" && tempBool == false)
+                else if (gps[i].ToString() == "s" && readingLongitude == false)
                 {
                     latS = float.Parse(tempString, System.Globalization.CultureInfo.InvariantCulture);
                     tempString = "";
                 }
-                else if (gps[i].ToString() == "N" && tempBool == false)
+                else if (gps[i].ToString() == "N" && readingLongitude == false)
                 {
                     // North is negative because screen and map Y grow downward (cameraUp is
                     // Vector3.Down).
                     latMod = -1;
-                    tempBool = true;
+                    readingLongitude = true;
                 }
-                else if (gps[i].ToString() == "S" && tempBool == false)
+                else if (gps[i].ToString() == "S" && readingLongitude == false)
                 {
                     latMod = 1;
-                    tempBool = true;
+                    readingLongitude = true;
                 }
-                else if (gps[i].ToString() == "d" && tempBool != false)
+                else if (gps[i].ToString() == "d" && readingLongitude != false)
                 {
                     longD = float.Parse(tempString, System.Globalization.CultureInfo.InvariantCulture);
                     tempString = "";
                 }
-                else if (gps[i].ToString() == "m" && tempBool != false)
+                else if (gps[i].ToString() == "m" && readingLongitude != false)
                 {
                     longM = float.Parse(tempString, System.Globalization.CultureInfo.InvariantCulture);
                     tempString = "";
                 }
-                else if (gps[i].ToString() == "s" && tempBool != false)
+                else if (gps[i].ToString() == "s" && readingLongitude != false)
                 {
                     longS = float.Parse(tempString, System.Globalization.CultureInfo.InvariantCulture);
                     tempString = "";
                 }
-                else if (gps[i].ToString() == "E" && tempBool != false)
+                else if (gps[i].ToString() == "E" && readingLongitude != false)
                 {
                     longMod = 1;
-                    tempBool = true;
+                    readingLongitude = true;
                 }
-                else if (gps[i].ToString() == "W" && tempBool != false)
+                else if (gps[i].ToString() == "W" && readingLongitude != false)
                 {
                     longMod = -1;
-                    tempBool = true;
+                    readingLongitude = true;
                 }
                 else
                 {
@@ -1571,60 +1571,60 @@ namespace AroundTheWorld
         {
             string tempString = "";
 
-            bool tempBool = false;
+            bool readingLongitude = false;
             float latD = 0, latM = 0, latS = 0, longD = 0, longM = 0, longS = 0;
             int latMod = 1, longMod = 1;
             for (int i = 0; i < gps.Length; i++)
             {
-                if (gps[i].ToString() == "d" && tempBool == false)
+                if (gps[i].ToString() == "d" && readingLongitude == false)
                 {
                     latD = float.Parse(tempString, System.Globalization.CultureInfo.InvariantCulture);
                     tempString = "";
                 }
-                else if (gps[i].ToString() == "m" && tempBool == false)
+                else if (gps[i].ToString() == "m" && readingLongitude == false)
                 {
                     latM = float.Parse(tempString, System.Globalization.CultureInfo.InvariantCulture);
                     tempString = "";
                 }
-                else if (gps[i].ToString() == "s" && tempBool == false)
+                else if (gps[i].ToString() == "s" && readingLongitude == false)
                 {
                     latS = float.Parse(tempString, System.Globalization.CultureInfo.InvariantCulture);
                     tempString = "";
                 }
-                else if (gps[i].ToString() == "N" && tempBool == false)
+                else if (gps[i].ToString() == "N" && readingLongitude == false)
                 {
                     latMod = -1;
-                    tempBool = true;
+                    readingLongitude = true;
                 }
-                else if (gps[i].ToString() == "S" && tempBool == false)
+                else if (gps[i].ToString() == "S" && readingLongitude == false)
                 {
                     latMod = 1;
-                    tempBool = true;
+                    readingLongitude = true;
                 }
-                else if (gps[i].ToString() == "d" && tempBool != false)
+                else if (gps[i].ToString() == "d" && readingLongitude != false)
                 {
                     longD = float.Parse(tempString, System.Globalization.CultureInfo.InvariantCulture);
                     tempString = "";
                 }
-                else if (gps[i].ToString() == "m" && tempBool != false)
+                else if (gps[i].ToString() == "m" && readingLongitude != false)
                 {
                     longM = float.Parse(tempString, System.Globalization.CultureInfo.InvariantCulture);
                     tempString = "";
                 }
-                else if (gps[i].ToString() == "s" && tempBool != false)
+                else if (gps[i].ToString() == "s" && readingLongitude != false)
                 {
                     longS = float.Parse(tempString, System.Globalization.CultureInfo.InvariantCulture);
                     tempString = "";
                 }
-                else if (gps[i].ToString() == "E" && tempBool != false)
+                else if (gps[i].ToString() == "E" && readingLongitude != false)
                 {
                     longMod = 1;
-                    tempBool = true;
+                    readingLongitude = true;
                 }
-                else if (gps[i].ToString() == "W" && tempBool != false)
+                else if (gps[i].ToString() == "W" && readingLongitude != false)
                 {
                     longMod = -1;
-                    tempBool = true;
+                    readingLongitude = true;
                 }
                 else
                 {

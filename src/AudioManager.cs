@@ -106,7 +106,7 @@ namespace AroundTheWorld
             PlayList.Clear();
             Queue = 0;
             List<Song> SongQueue = new List<Song>();
-            System.Random f = new System.Random();
+            System.Random random = new System.Random();
 
             SongQueue.Add(ATWGame.Track1);
             SongQueue.Add(ATWGame.Track2);
@@ -115,7 +115,7 @@ namespace AroundTheWorld
 
             do
             {
-                int PlaylistInt = f.Next(0, SongQueue.Count<Song>());
+                int PlaylistInt = random.Next(0, SongQueue.Count<Song>());
                 PlayList.Add(SongQueue[PlaylistInt]);
                 SongQueue.RemoveAt(PlaylistInt);
             }

@@ -42,7 +42,7 @@ namespace AroundTheWorld
         Color colorBack;
         Color colorCur;
 
-        int temp2; //Holds temporary variables at times
+        int drawRow; //Row of the visible window being drawn
 
         #endregion
 
@@ -303,7 +303,7 @@ namespace AroundTheWorld
                 }
 
                 //---DRAWING MENU ENTRIES---
-                temp2 = 0;
+                drawRow = 0;
 
                 for (int i2 = dispStart; i2 < dispEnd; i2++)
                 {
@@ -315,9 +315,9 @@ namespace AroundTheWorld
                         textDrawPos.X = OffsetX + (MenuEntryList[i2].CurrentScale - 1f) * 75;
                         // Rows are placed by their position in the visible window, not their list
                         // index, so the top visible entry always sits at OffsetY.
-                        textDrawPos.Y = OffsetY + (TextHeight + TextSpacing) * temp2;
+                        textDrawPos.Y = OffsetY + (TextHeight + TextSpacing) * drawRow;
 
-                        temp2++;
+                        drawRow++;
 
                         // The shadow pass keeps black for every row; only the foreground pass
                         // picks bright or dim.

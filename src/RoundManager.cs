@@ -86,10 +86,10 @@ namespace AroundTheWorld
             RoundNumber++;
             ButtonsEnabled = true;
 
-            float RoundModdies = (RoundNumber / 5.0f);
+            float RoundDividedByFive = (RoundNumber / 5.0f);
             // True only on multiples of 5, where integer and float division agree; e.g. round 10
             // gives 2 == 2.0.
-            if ((RoundNumber / 5) == RoundModdies)
+            if ((RoundNumber / 5) == RoundDividedByFive)
             {
                 BaseRoundScore += BaseRoundLevelUp;
             }
@@ -315,9 +315,9 @@ namespace AroundTheWorld
         public static string RetrieveNextRoundScore()
         {
             int RetrieveRoundNum = RoundNumber + 1;
-            float RoundModdies = (RetrieveRoundNum / 5.0f);
+            float RoundDividedByFive = (RetrieveRoundNum / 5.0f);
             float RoundScoreRetrieve = BaseRoundScore;
-            if ((RetrieveRoundNum / 5) == RoundModdies)
+            if ((RetrieveRoundNum / 5) == RoundDividedByFive)
             {
                 RoundScoreRetrieve += BaseRoundLevelUp;
             }
