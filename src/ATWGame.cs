@@ -209,7 +209,7 @@ namespace AroundTheWorld
             // The aspect ratio decides the back buffer height, and the width is always 1280. For
             // example, 1920x1080 gives about 1.78, which selects 720 and widescreen, and 1024x768
             // gives about 1.33, which selects 960 and 4:3.
-            AspectRatio = (float)mode.Width / (float)graphics.GraphicsDevice.DisplayMode.Height;
+            AspectRatio = (float)mode.Width / graphics.GraphicsDevice.DisplayMode.Height;
 
             if (AspectRatio > 1.7f && AspectRatio < 1.8f)
             {
@@ -881,7 +881,7 @@ namespace AroundTheWorld
             else
             {
                 DisplayMode mode = graphics.GraphicsDevice.DisplayMode;
-                AspectRatio = (float)mode.Width / (float)graphics.GraphicsDevice.DisplayMode.Height;
+                AspectRatio = (float)mode.Width / graphics.GraphicsDevice.DisplayMode.Height;
 
                 if (AspectRatio > 1.7f && AspectRatio < 1.8f)
                 {

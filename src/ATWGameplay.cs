@@ -137,11 +137,7 @@ namespace AroundTheWorld
         public ATWGameplay(Game game)
             : base(game)
         {
-            Viewport viewport = Game.GraphicsDevice.Viewport;
-            int width = Game.GraphicsDevice.Viewport.Width;     //useful for determining title-safe areas
 
-
-            
             // Exact float comparison: only percentTitleSafe values of exactly .9f or .8f match.
             // The .8 setting moves the pie wheel down one unit so it stays inside the smaller
             // title-safe area.
@@ -828,7 +824,7 @@ namespace AroundTheWorld
 
             #region Debug Time
             dbFrames++;                                                     //frames + 1
-            dbMilliseconds += (float) gameTime.ElapsedGameTime.Milliseconds;      //get elapsed time, index back to rendering system...
+            dbMilliseconds += gameTime.ElapsedGameTime.Milliseconds;      //get elapsed time, index back to rendering system...
             if (dbMilliseconds >= 1000)
             {
                 dbFPS = dbFrames;
@@ -1328,13 +1324,9 @@ namespace AroundTheWorld
         {
 
 
-            Vector3 temp;
-
             // The depth comes from the selector's Z, so the unprojected point lies in the
             // selector's plane.
-            temp = Game.GraphicsDevice.Viewport.Unproject(new Vector3(position.X, position.Y, Selector.Position.Z), projMatrix, viewMatrix, worldMatrix);
-
-            return temp;
+            return Game.GraphicsDevice.Viewport.Unproject(new Vector3(position.X, position.Y, Selector.Position.Z), projMatrix, viewMatrix, worldMatrix);
 
         }
 

@@ -50,7 +50,7 @@ namespace AroundTheWorld
         /// </summary>
         public static Vector2               vecWelcomeMsg = new Vector2(1600, ATWGame.TITLESAFEAREA.Bottom - ATWGame.spriteFontMed.MeasureString("Welcome!").Y - 8);
         public static float                 vecWelcomeMsgLength = 0f;
-        private static Color                WelcomeMsgColor = new Color((byte)230, (byte)255, (byte)94, (byte)255);
+        private static Color                WelcomeMsgColor = new Color(230, 255, 94, 255);
 
         public ATWMainMenu(Game game)
             : base(game)

@@ -86,7 +86,7 @@ namespace AroundTheWorld
             IsPlayingMusic = true;
 
             // Wrap after the last track: with four songs, Queue goes 3, then 4, then back to 0.
-            if (Queue == PlayList.Count<Song>())
+            if (Queue == PlayList.Count)
             {
                 Queue = 0;
             }
@@ -115,11 +115,11 @@ namespace AroundTheWorld
 
             do
             {
-                int PlaylistInt = random.Next(0, SongQueue.Count<Song>());
+                int PlaylistInt = random.Next(0, SongQueue.Count);
                 PlayList.Add(SongQueue[PlaylistInt]);
                 SongQueue.RemoveAt(PlaylistInt);
             }
-            while (SongQueue.Count<Song>() > 0);
+            while (SongQueue.Count > 0);
         }
     }
 }

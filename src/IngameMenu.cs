@@ -210,7 +210,7 @@ namespace AroundTheWorld {
 			if (ActiveTime < 2) {
 				// ActiveTime counts seconds, so 2 means a 2-second lockout. For example, at 16 ms
 				// a frame it takes about 125 frames.
-				ActiveTime += gameTime.ElapsedGameTime.Milliseconds * (float).001;
+				ActiveTime += gameTime.ElapsedGameTime.Milliseconds * .001f;
 				ColorActive = ColorDisabled;
 			} else {
 				Active = true;
@@ -341,7 +341,7 @@ namespace AroundTheWorld {
 				// 2 seconds, the next fades in during the third second, and then both indices move
 				// on.
 				if (StorageHandler.UnlockQueue.Count() > 1) {
-					texFadeTime += gameTime.ElapsedGameTime.Milliseconds * (float).001;
+					texFadeTime += gameTime.ElapsedGameTime.Milliseconds * .001f;
 					if (texFadeTime > 2 && texFadeTime < 3 && colorFade.A < 255) {
 						// Alpha rises by about 255 per second. For example, 16 ms adds (byte)4.08
 						// = 4, so around 62 frames reach full alpha. Values that pass 255 wrap

@@ -324,11 +324,9 @@ namespace AroundTheWorld
                         if (colorCur != colorBack)
                         {
                             //Change colors depending on the current selection
-                            MenuEntry temp3 = MenuEntryList[i2];
-
                             // Selection is matched by text, so entries sharing the current entry's
                             // text are all highlighted.
-                            if (temp3.Text == MenuEntryList[currentSelection].Text)
+                            if (MenuEntryList[i2].Text == MenuEntryList[currentSelection].Text)
                             {
                                 colorCur = colorBright;
                             }

@@ -59,12 +59,7 @@ namespace AroundTheWorld
 
             for (int i = 0; i < LocationList.Count(); i++)
             {
-                // LocationObject is a struct, so the assignment copies the value and the new
-                // instance is discarded.
-                LocationObject loc = new LocationObject();
-                loc = LocationList[i];
-
-                LocTempContainer.Add(loc);
+                LocTempContainer.Add(LocationList[i]);
             }
 
             FillContainers();
@@ -135,10 +130,7 @@ namespace AroundTheWorld
             // Re-import our full list again; we're going to whittle it down
             for (int i = 0; i < LocationList.Count(); i++)
             {
-                LocationObject loc = new LocationObject();
-                loc = LocationList[i];
-
-                LocTempContainer.Add(loc);
+                LocTempContainer.Add(LocationList[i]);
             }
 
             if (difficulty == Difficulty.Easy)

@@ -257,10 +257,9 @@ namespace AroundTheWorld
                 return;
             }
 
-            SaveGame tempSG = new SaveGame();
-            // tempSG is replaced by the live save object, so the next line writes the high score
-            // straight into ATWGame.PlayerSaveGame.
-            tempSG = ATWGame.PlayerSaveGame;
+            // tempSG is the live save object, so the next line writes the high score straight
+            // into ATWGame.PlayerSaveGame.
+            SaveGame tempSG = ATWGame.PlayerSaveGame;
             // The high score is cast to int before being stored in the save.
             tempSG.HighScore = (int)RoundManager.PlayerHighScore;
             
