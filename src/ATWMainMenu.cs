@@ -92,7 +92,7 @@ namespace AroundTheWorld
                 // below the last entry.
                 menuSystem.OffsetY = (ATWGame.TITLESAFEAREA.Bottom - (menuSystem.TextHeight + menuSystem.TextSpacing) * (menuSystem.MenuEntryList.Count() + 1.5f));
                 menuSystem.Color = Color.Orange;
-                menuSystem.ColorDim = new Color(237, 232, 158, 255);
+                menuSystem.ColorDim = ATWGame.ColorDim;
             }
             // A null or empty message triggers a rebuild, which also restarts the slide from X
             // 1300.

@@ -81,7 +81,7 @@ namespace AroundTheWorld
             optionMenu.TextSpacing = 4;
             optionMenu.OffsetX = ATWGame.TITLESAFEAREA.X + 64;
             optionMenu.Color = Color.Orange;
-            optionMenu.ColorDim = new Color(237, 232, 158, 255);
+            optionMenu.ColorDim = ATWGame.ColorDim;
             // Layout runs twice. OffsetY is derived from TextHeight, and the entries must be
             // positioned again with the new offset before their Y values are read below.
             optionMenu.UpdateEntryPositions();

@@ -214,7 +214,7 @@ namespace AroundTheWorld
             menuSystem.OffsetY = ATWGame.TITLESAFEAREA.Bottom - ((menuSystem.TextHeight + menuSystem.TextSpacing) * (menuSystem.MaxDisplayEntries + 2));
             menuSystem.OffsetY = menuSystem.OffsetY + 16;
             menuSystem.Color = Color.Orange;
-            menuSystem.ColorDim = new Color(237, 232, 158, 255);
+            menuSystem.ColorDim = ATWGame.ColorDim;
             // Must come after the offsets are set, so the entry positions are based on the final
             // layout.
             menuSystem.UpdateEntryPositions();

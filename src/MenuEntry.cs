@@ -1,6 +1,6 @@
 #region File Description
 //-----------------------------------------------------------------------------
-// MenuEntry_Win8.cs
+// MenuEntry.cs
 //
 // A representation of a menu entry in MenuSystem.cs.
 //-----------------------------------------------------------------------------

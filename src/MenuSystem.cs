@@ -1,6 +1,6 @@
 #region File Description
 //-----------------------------------------------------------------------------
-// MenuSystem_Win8.cs
+// MenuSystem.cs
 //
 // This is a nearly unviersal Menu System for any game.
 //-----------------------------------------------------------------------------
