@@ -57,7 +57,7 @@ namespace AroundTheWorld
             InnerSize = 0.0f;
             AnimPhase = AnimPhase.One;
         }
-        public void SetAnimation(Vector3 pos, Vector2 pos2, Vector2 selectorPos, LocationHandler lh)
+        public void SetAnimation(Vector3 pos, Vector2 pointerDestination, Vector2 selectorPos, LocationHandler lh)
         {
             Position = pos;
             Active = true;
@@ -65,8 +65,8 @@ namespace AroundTheWorld
             InnerSize = 0.0f;
             AnimPhase = AnimPhase.One;
 
-            PointerDestination = pos2;
-            PointerPosition.X = pos2.X;
+            PointerDestination = pointerDestination;
+            PointerPosition.X = pointerDestination.X;
             PointerPosition.Y = 0;
             SelectorPosition = selectorPos;
 
